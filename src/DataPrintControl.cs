@@ -139,9 +139,9 @@ namespace Prinelix.DataPrintControl {
             int ToPage;
             if(pdoc.PrinterSettings.ToPage == 0) ToPage = NumberOfPages;
             else ToPage = pdoc.PrinterSettings.ToPage;
-            // This overrides the HasMorePages value set by the sub-routine just called. PageNumber
-            // is only advanced inside the page-number block of those sub-routines, so when
-            // NumberPages is false PageNumber stays at its start value for the whole job.
+            // This overrides the HasMorePages value set by the sub-routine just called. Those
+            // sub-routines advance PageNumber once for every page drawn, whether or not pages are
+            // numbered.
             if(PageNumber <= ToPage) e.HasMorePages = true;
             else e.HasMorePages = false;
         }
@@ -815,10 +815,10 @@ namespace Prinelix.DataPrintControl {
                 
                 // Print page number text
                 g.DrawString(GetPageNumberString(PageNumber, NumberOfPages), m_HeaderAndFooterFont, HeaderAndFooterSolidBrush, rect, sf);
-                // PageNumber counts pages as they are drawn. pdoc_PrintPage compares it against
-                // the last requested page.
-                PageNumber++;
             }
+            // PageNumber counts pages as they are drawn, numbered or not. pdoc_PrintPage compares
+            // it against the last requested page.
+            PageNumber++;
             
             rect.X = PageLeft;
             sf.Alignment = StringAlignment.Center;
@@ -1027,8 +1027,8 @@ namespace Prinelix.DataPrintControl {
                 
                 // Print page number text
                 g.DrawString(GetPageNumberString(PageNumber, NumberOfPages), m_HeaderAndFooterFont, HeaderAndFooterSolidBrush, rect, sf);
-                PageNumber++;
             }
+            PageNumber++;
 
             // Do all records and columns
             rect.Y = PageTop;
