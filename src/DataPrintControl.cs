@@ -872,10 +872,12 @@ namespace Prinelix.DataPrintControl {
                 CurrentColumn++;
                 
                 // If needed, reset to top
-                if(CurrentColumn < m_Columns.Count) {
+                int NextIncluded = CurrentColumn;
+                while(NextIncluded < m_Columns.Count && !m_Columns[NextIncluded].Include) NextIncluded++;
+                if(NextIncluded < m_Columns.Count) {
                     // Each column in the group restarts at the page's first row, so all columns
-                    // show the same records. After the final column, CurrentRow is left at the
-                    // first row not yet printed.
+                    // show the same records. After the final included column, CurrentRow is left
+                    // at the first row not yet printed.
                     CurrentRow = StartRow;
                     NextPage = true;
                 }

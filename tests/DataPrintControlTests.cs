@@ -176,11 +176,13 @@ namespace Prinelix.DataPrintControl.Tests {
             control.DataTable = Table(3, 2);
             control.Columns[1].Include = false;
             Assert.Equal(new[] {Cells(new[] {0, 2}, 0, 0), Cells(new[] {0, 2}, 1, 1)}, Run(control.PrintPreview));
-            // Grid: a 600-wide column leaves no room for the next one on the page
-            control.DataTable = Table(3, 2);
+            // Grid: a 600-wide column leaves no room for the next one on the page, and the rows
+            // move on after the last included column
+            control.DataTable = Table(3, 60);
             control.PrintType = DataPrintControl.PrintTypes.Grid;
-            control.Columns[1].Width = 600;
-            Assert.Equal(new[] {Cells(new[] {0, 1}, 0, 1), Cells(new[] {2}, 0, 1)}, Run(control.PrintPreview));
+            control.Columns[0].Width = 600;
+            control.Columns[2].Include = false;
+            Assert.Equal(new[] {Cells(new[] {0}, 0, 51), Cells(new[] {1}, 0, 51), Cells(new[] {0}, 52, 59), Cells(new[] {1}, 52, 59)}, Run(control.PrintPreview));
         }
 
         [Fact]
