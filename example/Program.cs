@@ -31,21 +31,21 @@ namespace Prinelix.DataPrintControl.Example {
             FlowLayoutPanel buttons = new FlowLayoutPanel();
             buttons.Dock = DockStyle.Bottom;
             buttons.Height = 36;
-            AddButton(buttons, "Page Setup", new EventHandler(delegate { printControl.PageSetup(); }));
-            AddButton(buttons, "Print Preview", new EventHandler(delegate { printControl.PrintPreview(); }));
-            AddButton(buttons, "Print", new EventHandler(delegate { printControl.Print(); }));
+            AddButton(buttons, "Page Setup", printControl.PageSetup);
+            AddButton(buttons, "Print Preview", printControl.PrintPreview);
+            AddButton(buttons, "Print", printControl.Print);
 
             Controls.Add(grid);
             Controls.Add(buttons);
         }
 
-        private void AddButton(Control parent, string text, EventHandler job) {
+        private void AddButton(Control parent, string text, Action job) {
             Button b = new Button();
             b.Text = text;
             b.AutoSize = true;
             // An exception the control throws is shown, and the form stays open.
             b.Click += delegate(object sender, EventArgs e) {
-                try { job(sender, e); }
+                try { job(); }
                 catch(Exception ex) { MessageBox.Show(this, ex.Message, text); }
             };
             parent.Controls.Add(b);

@@ -4,18 +4,13 @@ namespace Prinelix.DataPrintControl {
 
     public class Licensing {
 
-        private string m_LicenceKey = "";
-
         public Licensing(int productNumber, string productName, bool designMode) {
             DesignMode = designMode;
         }
 
         public bool DesignMode { get; set; }
 
-        public string LicenceKey {
-            set {m_LicenceKey = value;}
-            get {return m_LicenceKey;}
-        }
+        public string LicenceKey { get; set; } = "";
 
         public bool Licensed {
             get {return false;}
