@@ -82,6 +82,7 @@ namespace Prinelix.DataPrintControl {
 
             pdoc = new PrintDocument();
             pdoc.PrintPage += new PrintPageEventHandler(this.pdoc_PrintPage);
+            pdoc.EndPrint += new PrintEventHandler(this.pdoc_EndPrint);
 
             // create dialog box to allow user to select printer and pages to print
             pdlg = new PrintDialog();
@@ -147,21 +148,35 @@ namespace Prinelix.DataPrintControl {
         }
 
         /// <summary>
-        /// Container for designer-added child components; it is the only thing Dispose releases.
+        /// Returns the print position to the first page when a run ends, so the print button of the
+        /// preview window prints the document from its start.
+        /// </summary>
+        private void pdoc_EndPrint(object sender, PrintEventArgs e) {
+            CurrentColumn = 0;
+            CurrentRow = 0;
+            PageNumber = 1;
+        }
+
+        /// <summary>
+        /// Container for designer-added child components, released by Dispose.
         /// </summary>
         private void InitializeComponent() {
             components = new System.ComponentModel.Container();
         }
 
         /// <summary>
-        /// Releases only the designer container. The dialogs, print document and fonts created in
-        /// the constructor are not disposed here.
+        /// Releases the designer container, the dialogs and the print document. The fonts are not
+        /// disposed here, as a caller may have handed them in through the font properties.
         /// </summary>
         protected override void Dispose(bool disposing) {
             if (disposing) {
                 if(components != null) {
                     components.Dispose();
                 }
+                pdlg.Dispose();
+                psudlg.Dispose();
+                pprev.Dispose();
+                pdoc.Dispose();
             }
             base.Dispose(disposing);
         }
@@ -607,10 +622,12 @@ namespace Prinelix.DataPrintControl {
         
             // Check that at least one column is set to be printed
             bool OneColumnIncluded = false;
+            int IncludedColumns = 0;
             // At least one included column is required. Otherwise the records layout would produce
             // empty pages and the grid would print nothing.
             foreach(Column c in m_Columns) {
                if(c.Include) OneColumnIncluded = true; 
+               if(c.Include) IncludedColumns++;
                }
             if(!OneColumnIncluded) {
                 // The count is zeroed before throwing, so a failed call never leaves an old page
@@ -653,14 +670,15 @@ namespace Prinelix.DataPrintControl {
 
                 // Determine number of rows of columns per page
                 Width = 0;
-                // Every column is summed here, including those with Include false, and each width
-                // is capped at the page width. Example: ten 100-wide columns on a 650 page reach
-                // 700 at the seventh column, so NumColumnsAcrossPrimary becomes 2.
+                // Included columns are summed, each width capped at the page width, and the column
+                // that overflows a group starts the next one. Example: ten 100-wide columns on a
+                // 650 page reach 700 at the seventh column, so NumColumnsAcrossPrimary becomes 2.
                 for(int i=0; i<m_Columns.Count; i++) {
+                    if(!m_Columns[i].Include) continue;
                     Width = Width + Math.Min(m_Columns[i].Width, PageWidth);
                     if(Width > PageWidth) {
                         NumColumnsAcrossPrimary++;
-                        Width = 0; }
+                        Width = Math.Min(m_Columns[i].Width, PageWidth); }
                 }
 
                 // Determine number of pages required long
@@ -691,11 +709,11 @@ namespace Prinelix.DataPrintControl {
             
                 // Determine number of pages required long
                 int RowsOnPage = PageHeight/m_RowHeight;
-                // All columns are counted here, including excluded ones. Example: 10 columns with
-                // 832 / 17 = 48 slots fit one page per record, so 25 records give 25 pages, or 50
-                // in two-pages-across mode.
-                NumPagesHighPrimary = m_Columns.Count / RowsOnPage;
-                double Remainder = m_Columns.Count % RowsOnPage;
+                // Only included columns take a row. Example: 10 included columns with 832 / 17 = 48
+                // slots fit one page per record, so 25 records give 25 pages, or 50 in
+                // two-pages-across mode.
+                NumPagesHighPrimary = IncludedColumns / RowsOnPage;
+                double Remainder = IncludedColumns % RowsOnPage;
                 if(Remainder > 0) NumPagesHighPrimary++;
                 NumberOfPages = NumColumnsAcrossPrimary * NumPagesHighPrimary * RowCount;
             }
@@ -921,6 +939,7 @@ namespace Prinelix.DataPrintControl {
             BackSolidBrush.Dispose();
             HeaderAndFooterSolidBrush.Dispose();
             HeavierPen.Dispose();
+            sf.Dispose();
         }
 
         // Routine to print as records
@@ -1153,7 +1172,9 @@ namespace Prinelix.DataPrintControl {
             
             }
 
-            // Check if next page required
+            // Check if next page required. Left-out columns take no room, so a record whose
+            // remaining columns are all left out is finished.
+            while(CurrentColumn < m_Columns.Count && !m_Columns[CurrentColumn].Include) CurrentColumn++;
             if(CurrentColumn >= m_Columns.Count) {
                 CurrentColumn = 0;
                 CurrentRow++;
@@ -1170,6 +1191,7 @@ namespace Prinelix.DataPrintControl {
             BackSolidBrush.Dispose();
             HeaderAndFooterSolidBrush.Dispose();
             HeavierPen.Dispose();
+            sf.Dispose();
         }
         
         // Procedure to shift the column number and row number by 1 page
@@ -1188,14 +1210,19 @@ namespace Prinelix.DataPrintControl {
             int Width, RecordsPerPage;
             bool MoreRows;
             if(m_PrintType == PrintTypes.Grid) {
-                // The group width starts at the current column's width and adds columns until the
-                // page width is exceeded. CurrentColumn ends on the first column of the next
-                // group.
-                Width = Math.Min(m_Columns[CurrentColumn].Width, PageWidth);     // Temp width variable
-                while(Width <= PageWidth && CurrentColumn < m_Columns.Count) {
-                    Width = Width + Math.Min(m_Columns[CurrentColumn].Width, PageWidth);
+                // The group is measured as PrintPageAsGrid draws it: a column is placed while the
+                // next left edge plus the last placed width stays on the page, and left-out columns
+                // take no room. CurrentColumn ends on the first included column of the next group.
+                int Left = 0;
+                Width = PageWidth;     // Temp width variable: the width of the last column placed
+                while(Left + Width <= PageWidth && CurrentColumn < m_Columns.Count) {
+                    if(m_Columns[CurrentColumn].Include) {
+                        Width = Math.Min(m_Columns[CurrentColumn].Width, PageWidth);
+                        Left = Left + m_Columns[CurrentColumn].Width;
+                    }
                     CurrentColumn++;
                 }
+                while(CurrentColumn < m_Columns.Count && !m_Columns[CurrentColumn].Include) CurrentColumn++;
                 // The row block advances only when the last column group has been passed, matching
                 // the across-then-down page order.
                 if(CurrentColumn == m_Columns.Count) {
@@ -1225,14 +1252,21 @@ namespace Prinelix.DataPrintControl {
                         (m_PageNumberLocation == PageNumberLocations.BottomLeft
                         || m_PageNumberLocation == PageNumberLocations.BottomCenter 
                         || m_PageNumberLocation == PageNumberLocations.BottomRight))) PageHeight -= m_RowHeight*2;
-                // Each record takes one row per column here, so this is the number of columns one
-                // page holds. MoreRows means the record still has columns after this page.
+                // Each record takes one row per included column, so this is the number of included
+                // columns one page holds. NextColumn passes them, and the left-out columns after
+                // them, as PrintPageAsRecords does. MoreRows means the record still has columns
+                // after this page.
                 RecordsPerPage = PageHeight / m_RowHeight;
-                if(CurrentColumn + RecordsPerPage < m_Columns.Count) MoreRows = true;
+                int NextColumn = CurrentColumn, RowsUsed = 0;
+                while(NextColumn < m_Columns.Count && (RowsUsed < RecordsPerPage || !m_Columns[NextColumn].Include)) {
+                    if(m_Columns[NextColumn].Include) RowsUsed++;
+                    NextColumn++;
+                }
+                if(NextColumn < m_Columns.Count) MoreRows = true;
                 else MoreRows = false;
                 if(!RecordsPrintTypeTwoPagesAcross) {
                     if(MoreRows) {
-                        CurrentColumn = CurrentColumn + RecordsPerPage;
+                        CurrentColumn = NextColumn;
                     }
                     else if(!MoreRows) {
                         CurrentColumn = 0;
@@ -1249,7 +1283,7 @@ namespace Prinelix.DataPrintControl {
                         }
                         else if(RecordsPrintTypeTwoPagesAcrossPage == 2) {
                             if(MoreRows) {
-                                CurrentColumn = CurrentColumn = CurrentColumn + RecordsPerPage;
+                                CurrentColumn = CurrentColumn = NextColumn;
                                 RecordsPrintTypeTwoPagesAcrossPage = 1;
                             }
                             else if(!MoreRows) {

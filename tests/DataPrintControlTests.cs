@@ -32,6 +32,7 @@ namespace Prinelix.DataPrintControl.Tests {
         private Func<Form, string> answer = f => "OK";              // sets a print or page-setup dialog, names its button
         private PreviewPageInfo[] previewShown;                     // the pages the preview dialog last showed
         private Image[] previewPages;                               // copies of their images
+        private bool printFromPreview;                              // presses the preview's print button
 
         // A table whose cell "r,c" sits in row r, column c
         private static DataTable Table(int columns, int rows) {
@@ -46,10 +47,14 @@ namespace Prinelix.DataPrintControl.Tests {
             return columns.SelectMany(c => Enumerable.Range(firstRow, lastRow - firstRow + 1).Select(r => r + "," + c)).ToList();
         }
 
+        private PrintDocument Doc {
+            get { return (PrintDocument)typeof(DataPrintControl).GetField("pdoc", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(control); }
+        }
+
         // Runs a job and returns the cells drawn on each page it printed or previewed
         private List<List<string>> Run(Action job) {
             List<List<string>> pages = new List<List<string>>();
-            PrintDocument doc = (PrintDocument)typeof(DataPrintControl).GetField("pdoc", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(control);
+            PrintDocument doc = Doc;
             PrintPageEventHandler log = (s, e) => {
                 pages.Add(new List<string>(Cell.Drawn));
                 Cell.Drawn.Clear();
@@ -82,6 +87,7 @@ namespace Prinelix.DataPrintControl.Tests {
                 previewShown = shown;
                 previewPages = shown.Select(p => (Image)new Bitmap(p.Image)).ToArray();
                 dialogs.Add("preview");
+                if(printFromPreview) ((PrintPreviewDialog)f).Document.Print();   // what .NET's print button calls; Mono's does nothing
                 f.Close();
             }
             else if(f.Text == "Print" || f.Text == "Page Setup") {
@@ -96,36 +102,50 @@ namespace Prinelix.DataPrintControl.Tests {
         }
 
         [Fact]
-        public void PreviewAsRecordsShowsOneRecordPerPage() {
+        public void PreviewAsRecordsShowsOneRecordPerPageAndItsPrintButtonPrintsThemAgain() {
             control.DataTable = Table(3, 4);
+            printFromPreview = true;
             List<List<string>> pages = Run(control.PrintPreview);
-            Assert.Equal(Enumerable.Range(0, 4).Select(r => Cells(new[] {0, 1, 2}, r, r)), pages);
+            List<string>[] records = Enumerable.Range(0, 4).Select(r => Cells(new[] {0, 1, 2}, r, r)).ToArray();
+            Assert.Equal(records.Concat(records), pages);
         }
 
         [Fact]
         public void PreviewAsGridRunsColumnGroupsAcrossThenRowBlocksDown() {
-            // Two 300-wide columns fit across the page, the third goes to the next; 52 rows fit down.
-            control.DataTable = Table(3, 60);
+            // Two 210-wide columns fit across the page, so five take three groups; 52 rows fit down.
+            control.DataTable = Table(5, 60);
             control.PrintType = DataPrintControl.PrintTypes.Grid;
-            foreach(Column c in control.Columns) c.Width = 300;
+            foreach(Column c in control.Columns) c.Width = 210;
             List<List<string>> pages = Run(control.PrintPreview);
-            Assert.Equal(new[] {Cells(new[] {0, 1}, 0, 51), Cells(new[] {2}, 0, 51), Cells(new[] {0, 1}, 52, 59), Cells(new[] {2}, 52, 59)}, pages);
+            Assert.Equal(new[] {Cells(new[] {0, 1}, 0, 51), Cells(new[] {2, 3}, 0, 51), Cells(new[] {4}, 0, 51), Cells(new[] {0, 1}, 52, 59), Cells(new[] {2, 3}, 52, 59), Cells(new[] {4}, 52, 59)}, pages);
         }
 
         [Fact]
-        public void PrintWithPageRangePrintsThoseRecordsToThePrinter() {
-            control.DataTable = Table(2, 6);
+        public void PrintWithPageRangePrintsThosePagesToThePrinter() {
+            // Left-out columns take no room, so each record still fills one page
+            control.DataTable = Table(45, 6);
+            foreach(Column c in control.Columns.Skip(2)) c.Include = false;
+            string from = "3", to = "4";
             answer = f => {
                 Controls(f).OfType<RadioButton>().First(b => b.Text == "Pa&ges").Checked = true;
                 TextBox[] range = Controls(f).OfType<TextBox>().Where(t => t.Parent.Text == "Print range").ToArray();
-                range[0].Text = "3";
-                range[1].Text = "4";
+                range[0].Text = from;
+                range[1].Text = to;
                 return "OK";
             };
             DateTime start = DateTime.Now.AddSeconds(-1);
             List<List<string>> pages = Run(control.Print);
             Assert.Equal(new[] {Cells(new[] {0, 1}, 2, 2), Cells(new[] {0, 1}, 3, 3)}, pages);
             Assert.Equal(2, PrintedPdfPages(start));
+            // Grid: without margins, two 400-wide columns and 63 rows fit a page (under Mono too).
+            // The one group holds columns 0 and 2, so page 2 holds their next rows.
+            Doc.DefaultPageSettings.Margins = new Margins(0, 0, 0, 0);
+            control.DataTable = Table(4, 70);
+            control.PrintType = DataPrintControl.PrintTypes.Grid;
+            foreach(Column c in control.Columns) c.Width = 400;
+            control.Columns[1].Include = control.Columns[3].Include = false;
+            from = to = "2";
+            Assert.Equal(new[] {Cells(new[] {0, 2}, 63, 69)}, Run(control.Print));
         }
 
         // Pages of the PDF file that the stand-in printer writes for a job started at or after start
@@ -182,7 +202,16 @@ namespace Prinelix.DataPrintControl.Tests {
             control.PrintType = DataPrintControl.PrintTypes.Grid;
             control.Columns[0].Width = 600;
             control.Columns[2].Include = false;
+            control.Columns[2].Width = 600;   // a left-out column adds no group
             Assert.Equal(new[] {Cells(new[] {0}, 0, 51), Cells(new[] {1}, 0, 51), Cells(new[] {0}, 52, 59), Cells(new[] {1}, 52, 59)}, Run(control.PrintPreview));
+            // Records: a left-out column after a full page of included ones adds no page. Without
+            // margins, the page counts and the drawing see the same 64 rows, under Mono too.
+            Doc.DefaultPageSettings.Margins = new Margins(0, 0, 0, 0);
+            control.DataTable = Table(65, 2);
+            control.PrintType = DataPrintControl.PrintTypes.Records;
+            control.Columns[64].Include = false;
+            int[] included = Enumerable.Range(0, 64).ToArray();
+            Assert.Equal(new[] {Cells(included, 0, 0), Cells(included, 1, 1)}, Run(control.PrintPreview));
         }
 
         [Fact]
