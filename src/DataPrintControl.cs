@@ -842,7 +842,7 @@ namespace Prinelix.DataPrintControl {
             sf.Alignment = StringAlignment.Center;
 
             // Print Headers - go through column collection
-            while(rect.X + rect.Width - PageLeft <= PageWidth && CurrentColumn < m_Columns.Count) {
+            while(CurrentColumn < m_Columns.Count && (!m_Columns[CurrentColumn].Include || rect.X + Math.Min(m_Columns[CurrentColumn].Width, PageWidth) - PageLeft <= PageWidth)) {
                 rect.Y = PageTop;
                 if(m_Columns[CurrentColumn].Include) {
                     rect.Width = Math.Min(m_Columns[CurrentColumn].Width, PageWidth);
@@ -862,7 +862,7 @@ namespace Prinelix.DataPrintControl {
             
             rect.X = PageLeft;
             rect.Y = PageTop + RowHeight;
-            while(rect.X + rect.Width - PageLeft <= PageWidth && CurrentColumn < m_Columns.Count) {
+            while(CurrentColumn < m_Columns.Count && (!m_Columns[CurrentColumn].Include || rect.X + Math.Min(m_Columns[CurrentColumn].Width, PageWidth) - PageLeft <= PageWidth)) {
                 
                 // Print values
                 if(m_Columns[CurrentColumn].Include) {
@@ -1210,19 +1210,14 @@ namespace Prinelix.DataPrintControl {
             int Width, RecordsPerPage;
             bool MoreRows;
             if(m_PrintType == PrintTypes.Grid) {
-                // The group is measured as PrintPageAsGrid draws it: a column is placed while the
-                // next left edge plus the last placed width stays on the page, and left-out columns
-                // take no room. CurrentColumn ends on the first included column of the next group.
-                int Left = 0;
-                Width = PageWidth;     // Temp width variable: the width of the last column placed
-                while(Left + Width <= PageWidth && CurrentColumn < m_Columns.Count) {
-                    if(m_Columns[CurrentColumn].Include) {
-                        Width = Math.Min(m_Columns[CurrentColumn].Width, PageWidth);
-                        Left = Left + m_Columns[CurrentColumn].Width;
-                    }
+                // The group is measured as PrintPageAsGrid draws it: an included column is placed
+                // while it ends on the page, and left-out columns take no room. CurrentColumn ends
+                // on the first included column of the next group.
+                Width = 0;     // Temp width variable
+                while(CurrentColumn < m_Columns.Count && (!m_Columns[CurrentColumn].Include || Width + Math.Min(m_Columns[CurrentColumn].Width, PageWidth) <= PageWidth)) {
+                    if(m_Columns[CurrentColumn].Include) Width = Width + m_Columns[CurrentColumn].Width;
                     CurrentColumn++;
                 }
-                while(CurrentColumn < m_Columns.Count && !m_Columns[CurrentColumn].Include) CurrentColumn++;
                 // The row block advances only when the last column group has been passed, matching
                 // the across-then-down page order.
                 if(CurrentColumn == m_Columns.Count) {

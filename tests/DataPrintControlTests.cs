@@ -137,15 +137,16 @@ namespace Prinelix.DataPrintControl.Tests {
             List<List<string>> pages = Run(control.Print);
             Assert.Equal(new[] {Cells(new[] {0, 1}, 2, 2), Cells(new[] {0, 1}, 3, 3)}, pages);
             Assert.Equal(2, PrintedPdfPages(start));
-            // Grid: without margins, two 400-wide columns and 63 rows fit a page (under Mono too).
-            // The one group holds columns 0 and 2, so page 2 holds their next rows.
+            // Grid: without margins the page is 827 wide and 63 rows deep (under Mono too). The
+            // first two columns fit and the third is left out, so page 2 holds their next rows.
             Doc.DefaultPageSettings.Margins = new Margins(0, 0, 0, 0);
-            control.DataTable = Table(4, 70);
+            control.DataTable = Table(3, 70);
             control.PrintType = DataPrintControl.PrintTypes.Grid;
-            foreach(Column c in control.Columns) c.Width = 400;
-            control.Columns[1].Include = control.Columns[3].Include = false;
+            control.Columns[0].Width = 500;
+            control.Columns[2].Width = 300;
+            control.Columns[2].Include = false;
             from = to = "2";
-            Assert.Equal(new[] {Cells(new[] {0, 2}, 63, 69)}, Run(control.Print));
+            Assert.Equal(new[] {Cells(new[] {0, 1}, 63, 69)}, Run(control.Print));
         }
 
         // Pages of the PDF file that the stand-in printer writes for a job started at or after start
@@ -212,6 +213,12 @@ namespace Prinelix.DataPrintControl.Tests {
             control.Columns[64].Include = false;
             int[] included = Enumerable.Range(0, 64).ToArray();
             Assert.Equal(new[] {Cells(included, 0, 0), Cells(included, 1, 1)}, Run(control.PrintPreview));
+            // Grid: a column that would cross the page's right edge starts the next group
+            control.DataTable = Table(2, 2);
+            control.PrintType = DataPrintControl.PrintTypes.Grid;
+            control.Columns[0].Width = 300;
+            control.Columns[1].Width = 600;
+            Assert.Equal(new[] {Cells(new[] {0}, 0, 1), Cells(new[] {1}, 0, 1)}, Run(control.PrintPreview));
         }
 
         [Fact]
