@@ -621,15 +621,13 @@ namespace Prinelix.DataPrintControl {
         private void CalculateNumberOfPages() {
         
             // Check that at least one column is set to be printed
-            bool OneColumnIncluded = false;
             int IncludedColumns = 0;
             // At least one included column is required. Otherwise the records layout would produce
             // empty pages and the grid would print nothing.
             foreach(Column c in m_Columns) {
-               if(c.Include) OneColumnIncluded = true; 
                if(c.Include) IncludedColumns++;
                }
-            if(!OneColumnIncluded) {
+            if(IncludedColumns == 0) {
                 // The count is zeroed before throwing, so a failed call never leaves an old page
                 // total in place.
                 NumberOfPages = 0;
@@ -717,6 +715,13 @@ namespace Prinelix.DataPrintControl {
                 if(Remainder > 0) NumPagesHighPrimary++;
                 NumberOfPages = NumColumnsAcrossPrimary * NumPagesHighPrimary * RowCount;
             }
+        }
+
+        // Function that tells whether a grid column goes in the group whose columns so far end at
+        //   Left: an included column must end on the page, and a left-out one takes no room. Both
+        //   PrintPageAsGrid and ShiftColumnAndRowNumbersByOnePage place columns by this rule.
+        private bool FitsInGroup(int Column, int Left, int PageWidth) {
+            return !m_Columns[Column].Include || Left + Math.Min(m_Columns[Column].Width, PageWidth) <= PageWidth;
         }
 
         // Function to process the PrintPage event if the result is a grid
@@ -842,7 +847,7 @@ namespace Prinelix.DataPrintControl {
             sf.Alignment = StringAlignment.Center;
 
             // Print Headers - go through column collection
-            while(CurrentColumn < m_Columns.Count && (!m_Columns[CurrentColumn].Include || rect.X + Math.Min(m_Columns[CurrentColumn].Width, PageWidth) - PageLeft <= PageWidth)) {
+            while(CurrentColumn < m_Columns.Count && FitsInGroup(CurrentColumn, rect.X - PageLeft, PageWidth)) {
                 rect.Y = PageTop;
                 if(m_Columns[CurrentColumn].Include) {
                     rect.Width = Math.Min(m_Columns[CurrentColumn].Width, PageWidth);
@@ -862,7 +867,7 @@ namespace Prinelix.DataPrintControl {
             
             rect.X = PageLeft;
             rect.Y = PageTop + RowHeight;
-            while(CurrentColumn < m_Columns.Count && (!m_Columns[CurrentColumn].Include || rect.X + Math.Min(m_Columns[CurrentColumn].Width, PageWidth) - PageLeft <= PageWidth)) {
+            while(CurrentColumn < m_Columns.Count && FitsInGroup(CurrentColumn, rect.X - PageLeft, PageWidth)) {
                 
                 // Print values
                 if(m_Columns[CurrentColumn].Include) {
@@ -1214,7 +1219,7 @@ namespace Prinelix.DataPrintControl {
                 // while it ends on the page, and left-out columns take no room. CurrentColumn ends
                 // on the first included column of the next group.
                 Width = 0;     // Temp width variable
-                while(CurrentColumn < m_Columns.Count && (!m_Columns[CurrentColumn].Include || Width + Math.Min(m_Columns[CurrentColumn].Width, PageWidth) <= PageWidth)) {
+                while(CurrentColumn < m_Columns.Count && FitsInGroup(CurrentColumn, Width, PageWidth)) {
                     if(m_Columns[CurrentColumn].Include) Width = Width + m_Columns[CurrentColumn].Width;
                     CurrentColumn++;
                 }
@@ -1278,7 +1283,7 @@ namespace Prinelix.DataPrintControl {
                         }
                         else if(RecordsPrintTypeTwoPagesAcrossPage == 2) {
                             if(MoreRows) {
-                                CurrentColumn = CurrentColumn = NextColumn;
+                                CurrentColumn = NextColumn;
                                 RecordsPrintTypeTwoPagesAcrossPage = 1;
                             }
                             else if(!MoreRows) {
