@@ -393,9 +393,8 @@ namespace Prinelix.DataPrintControl {
                 // A null value throws NullReferenceException when Length is read. The only check
                 // is the count of '#' characters; everything else in the string is printed as it
                 // stands.
-                string s = value;
                 int Counter = 0;
-                for(int i=0; i<s.Length; i++) if(s[i] == '#') Counter++;
+                for(int i=0; i<value.Length; i++) if(value[i] == '#') Counter++;
                 // GetPageNumberString depends on this rule. It always replaces the first '#' and
                 // replaces a second only if one exists, so one or two placeholders are the only
                 // forms it can handle.
@@ -667,7 +666,6 @@ namespace Prinelix.DataPrintControl {
                 PageHeight -= m_RowHeight;
 
                 // Determine number of rows of columns per page
-                Width = 0;
                 // Included columns are summed, each width capped at the page width, and the column
                 // that overflows a group starts the next one. Example: ten 100-wide columns on a
                 // 650 page reach 700 at the seventh column, so NumColumnsAcrossPrimary becomes 2.
@@ -685,8 +683,7 @@ namespace Prinelix.DataPrintControl {
                 // give 2 full pages plus 6 left over, so 3 pages. With 2 column groups the total
                 // is 6 pages.
                 NumPagesHighPrimary = RowCount / RowsOnPage;
-                double Remainder = RowCount % RowsOnPage;
-                if(Remainder > 0) NumPagesHighPrimary++;
+                if(RowCount % RowsOnPage > 0) NumPagesHighPrimary++;
 
                 // Total number of pages is the number of groups of columns multiplied
                 // by the number of pages required to hold all rows
@@ -711,8 +708,7 @@ namespace Prinelix.DataPrintControl {
                 // slots fit one page per record, so 25 records give 25 pages, or 50 in
                 // two-pages-across mode.
                 NumPagesHighPrimary = IncludedColumns / RowsOnPage;
-                double Remainder = IncludedColumns % RowsOnPage;
-                if(Remainder > 0) NumPagesHighPrimary++;
+                if(IncludedColumns % RowsOnPage > 0) NumPagesHighPrimary++;
                 NumberOfPages = NumColumnsAcrossPrimary * NumPagesHighPrimary * RowCount;
             }
         }
@@ -759,7 +755,7 @@ namespace Prinelix.DataPrintControl {
                 sf.Alignment = StringAlignment.Near;
                 sf.LineAlignment=StringAlignment.Center;
                 sf.Trimming = StringTrimming.EllipsisCharacter;
-                sf.FormatFlags = 0 | StringFormatFlags.NoWrap;
+                sf.FormatFlags = StringFormatFlags.NoWrap;
 
             // Determine if header and/or footer are to be printed 
             if(m_PageHeader != "") {
@@ -978,7 +974,7 @@ namespace Prinelix.DataPrintControl {
                 // centres it vertically.
                 sf.LineAlignment=StringAlignment.Far;
                 sf.Trimming = StringTrimming.EllipsisCharacter;
-                sf.FormatFlags = 0 | StringFormatFlags.NoWrap;
+                sf.FormatFlags = StringFormatFlags.NoWrap;
 
             // Determine if header and/or footer are to be printed 
             if(m_PageHeader != "") {
@@ -1122,7 +1118,7 @@ namespace Prinelix.DataPrintControl {
                             // Records mode reads values by column name, so the value printed
                             // always matches the name on the same line.
                             if(table != null) g.DrawString(table.Rows[CurrentRow][m_Columns[CurrentColumn].Name].ToString(), m_DataFont, DataSolidBrush, rect, sf);
-                            else if(dataview != null) g.DrawString(dataview[CurrentRow][m_Columns[CurrentColumn].Name].ToString(), m_DataFont, DataSolidBrush, rect, sf);                ;
+                            else if(dataview != null) g.DrawString(dataview[CurrentRow][m_Columns[CurrentColumn].Name].ToString(), m_DataFont, DataSolidBrush, rect, sf);
                             if(m_PrintGridLines) g.DrawRectangle(GridLinePen, rect);
                             rect.Y = rect.Y + m_RowHeight;
                         }
@@ -1148,7 +1144,7 @@ namespace Prinelix.DataPrintControl {
                             case DataAlignments.Right: sf.Alignment = StringAlignment.Far; break;
                         }
                         if(table != null) g.DrawString(table.Rows[CurrentRow][m_Columns[CurrentColumn].Name].ToString(), m_DataFont, DataSolidBrush, rect, sf);
-                        else if(dataview != null) g.DrawString(dataview[CurrentRow][m_Columns[CurrentColumn].Name].ToString(), m_DataFont, DataSolidBrush, rect, sf);                ;
+                        else if(dataview != null) g.DrawString(dataview[CurrentRow][m_Columns[CurrentColumn].Name].ToString(), m_DataFont, DataSolidBrush, rect, sf);
                         if(m_PrintGridLines) g.DrawRectangle(GridLinePen, rect);
                         rect.Y = rect.Y + m_RowHeight;
                     }
