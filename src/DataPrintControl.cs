@@ -1059,7 +1059,7 @@ namespace Prinelix.DataPrintControl {
             if(RecordsPrintTypeTwoPagesAcross){
                 // In two-pages-across mode the names are printed only on the first page of each
                 // pair. The second page holds the values alone at the left margin.
-                if(RecordsPrintTypeTwoPagesAcross && RecordsPrintTypeTwoPagesAcrossPage == 1) { // Use this logic to ensure header appears once only
+                if(RecordsPrintTypeTwoPagesAcrossPage == 1) { // Use this logic to ensure header appears once only
                     sf.Alignment = StringAlignment.Near;
                     // Column names fill rows down from PageTop until the area is full.
                     // CurrentColumn is then restored so the data pass starts at the same column.
@@ -1100,15 +1100,10 @@ namespace Prinelix.DataPrintControl {
                 // On the names page of a pair, this block is skipped and CurrentColumn stays at
                 // StartColumn. The same record and columns are therefore taken up again on the
                 // data page.
-                if(RecordsPrintTypeTwoPagesAcross && RecordsPrintTypeTwoPagesAcrossPage == 2) { 
+                if(RecordsPrintTypeTwoPagesAcrossPage == 2) {
                     while(CurrentColumn < m_Columns.Count && rect.Y+rect.Height <= PageTop+PageHeight) {
                         if(m_Columns[CurrentColumn].Include) {
-                            if(!RecordsPrintTypeTwoPagesAcross){
-                                rect.X = PageLeft + m_RecordsPrintTypeColumnNameWidth;
-                            }
-                            else {
-                                rect.X = PageLeft;
-                            }
+                            rect.X = PageLeft;
                             rect.Width = Math.Min(m_RecordsPrintTypeDataWidth, PageWidth);
                             switch(m_Columns[CurrentColumn].Alignment) {
                                 case DataAlignments.Left: sf.Alignment = StringAlignment.Near; break;
@@ -1129,14 +1124,9 @@ namespace Prinelix.DataPrintControl {
             else {
                 while(CurrentColumn < m_Columns.Count && rect.Y+rect.Height <= PageTop+PageHeight) {
                     if(m_Columns[CurrentColumn].Include) {
-                        if(!RecordsPrintTypeTwoPagesAcross){
-                            // In single-page mode each value sits to the right of its name. The
-                            // name width is added without clamping.
-                            rect.X = PageLeft + m_RecordsPrintTypeColumnNameWidth;
-                        }
-                        else {
-                            rect.X = PageLeft;
-                        }
+                        // In single-page mode each value sits to the right of its name. The name
+                        // width is added without clamping.
+                        rect.X = PageLeft + m_RecordsPrintTypeColumnNameWidth;
                         rect.Width = Math.Min(m_RecordsPrintTypeDataWidth, PageWidth);
                         switch(m_Columns[CurrentColumn].Alignment) {
                             case DataAlignments.Left: sf.Alignment = StringAlignment.Near; break;
@@ -1264,29 +1254,26 @@ namespace Prinelix.DataPrintControl {
                     if(MoreRows) {
                         CurrentColumn = NextColumn;
                     }
-                    else if(!MoreRows) {
+                    else {
                         CurrentColumn = 0;
                         CurrentRow++;
                     }
                 }
                 else {
-                    if(RecordsPrintTypeTwoPagesAcross) 
-                    {  
-                        // A skipped names page only flips the toggle. The column and record move
-                        // on when the matching data page is skipped.
-                        if(RecordsPrintTypeTwoPagesAcrossPage == 1) {
-                            RecordsPrintTypeTwoPagesAcrossPage = 2;
+                    // A skipped names page only flips the toggle. The column and record move
+                    // on when the matching data page is skipped.
+                    if(RecordsPrintTypeTwoPagesAcrossPage == 1) {
+                        RecordsPrintTypeTwoPagesAcrossPage = 2;
+                    }
+                    else if(RecordsPrintTypeTwoPagesAcrossPage == 2) {
+                        if(MoreRows) {
+                            CurrentColumn = NextColumn;
+                            RecordsPrintTypeTwoPagesAcrossPage = 1;
                         }
-                        else if(RecordsPrintTypeTwoPagesAcrossPage == 2) {
-                            if(MoreRows) {
-                                CurrentColumn = NextColumn;
-                                RecordsPrintTypeTwoPagesAcrossPage = 1;
-                            }
-                            else if(!MoreRows) {
-                                CurrentColumn = 0;
-                                CurrentRow++;
-                                RecordsPrintTypeTwoPagesAcrossPage = 1;
-                            }
+                        else {
+                            CurrentColumn = 0;
+                            CurrentRow++;
+                            RecordsPrintTypeTwoPagesAcrossPage = 1;
                         }
                     }
                 }
