@@ -69,8 +69,8 @@ namespace Prinelix.DataPrintControl {
         private Color m_PageHeaderAndFooterColor = Color.Black;
         private string m_PageNumberFormat = "Page # of #";  // '#'s represent the page numbers
         private int NumberOfPages = 0;                // Total number of pages - updated each time print proc is called
-        private bool  RecordsPrintTypeTwoPagesAcross = false;       // Used when PrintType = Records and the Print[One/Two]PagesAcross methods are called
-        private int RecordsPrintTypeTwoPagesAcrossPage = 1;       // Used when PrintType = Records and the Print[One/Two]PagesAcross methods are called
+        private bool RecordsPrintTypeTwoPagesAcross = false;       // Used when PrintType = Records and a column name and its data don't fit across one page - set by CalculateNumberOfPages
+        private int RecordsPrintTypeTwoPagesAcrossPage = 1;       // Used when RecordsPrintTypeTwoPagesAcross is set - 1 for the page of names, 2 for the page of data
         
         /// <summary>
         /// Create objects
@@ -716,8 +716,8 @@ namespace Prinelix.DataPrintControl {
         // Function that tells whether a grid column goes in the group whose columns so far end at
         //   Left: an included column must end on the page, and a left-out one takes no room. Both
         //   PrintPageAsGrid and ShiftColumnAndRowNumbersByOnePage place columns by this rule.
-        private bool FitsInGroup(int Column, int Left, int PageWidth) {
-            return !m_Columns[Column].Include || Left + Math.Min(m_Columns[Column].Width, PageWidth) <= PageWidth;
+        private bool FitsInGroup(int ColumnIndex, int Left, int PageWidth) {
+            return !m_Columns[ColumnIndex].Include || Left + Math.Min(m_Columns[ColumnIndex].Width, PageWidth) <= PageWidth;
         }
 
         // Function to process the PrintPage event if the result is a grid
@@ -1198,7 +1198,7 @@ namespace Prinelix.DataPrintControl {
             // Get the page width and height
             int PageWidth = psudlg.PageSettings.Bounds.Width - psudlg.PageSettings.Margins.Left - psudlg.PageSettings.Margins.Right;
             int PageHeight = psudlg.PageSettings.Bounds.Height - psudlg.PageSettings.Margins.Top - psudlg.PageSettings.Margins.Bottom;
-            int Width, RecordsPerPage;
+            int Width;
             bool MoreRows;
             if(m_PrintType == PrintTypes.Grid) {
                 // The group is measured as PrintPageAsGrid draws it: an included column is placed
@@ -1242,9 +1242,9 @@ namespace Prinelix.DataPrintControl {
                 // columns one page holds. NextColumn passes them, and the left-out columns after
                 // them, as PrintPageAsRecords does. MoreRows means the record still has columns
                 // after this page.
-                RecordsPerPage = PageHeight / m_RowHeight;
+                int RowsOnPage = PageHeight / m_RowHeight;
                 int NextColumn = CurrentColumn, RowsUsed = 0;
-                while(NextColumn < m_Columns.Count && (RowsUsed < RecordsPerPage || !m_Columns[NextColumn].Include)) {
+                while(NextColumn < m_Columns.Count && (RowsUsed < RowsOnPage || !m_Columns[NextColumn].Include)) {
                     if(m_Columns[NextColumn].Include) RowsUsed++;
                     NextColumn++;
                 }
